@@ -32,37 +32,44 @@ struct channel {
 
 static struct channel channels[CHANNELS];
 
+static struct channel *find_channel(short CH)
+{
+    return CH < 0 || CH >= CHANNELS ? NULL : &channels[CH];
+}
+
 static struct channel *open_channel(short CH)
 {
-    if (CH < 0 || CH >= CHANNELS || !channels[CH].open)
-        return NULL;
-    return &channels[CH];
+    struct channel *ch = find_channel(CH);
+
+    return ch && ch->open ? ch : NULL;
 }
 
 short initial(short CH)
 {
-    if (CH < 0 || CH >= CHANNELS)
+    struct channel *ch = find_channel(CH);
+
+    if (!ch)
         return ERR_NOT_OPEN;
-    memset(&channels[CH], 0, sizeof channels[CH]);
+    memset(ch, 0, sizeof *ch);
     return 0;
 }
 
 short bscopen(short CH, char **ID1, char **ID2, short MODE, short PROT, short BPS)
 {
-    if (CH < 0 || CH >= CHANNELS)
+    struct channel *ch = find_channel(CH);
+
+    if (!ch)
         return ERR_NOT_OPEN;
-    if (channels[CH].open)
+    if (ch->open)
         return ERR_ALREADY_OPEN;
-    channels[CH].open = 1;
+    ch->open = 1;
     return 0;
 }
 
+/* Closing drops what is queued: the channel starts fresh, as after initial. */
 short chclose(short CH)
 {
-    if (!open_channel(CH))
-        return ERR_NOT_OPEN;
-    memset(&channels[CH], 0, sizeof channels[CH]);
-    return 0;
+    return open_channel(CH) ? initial(CH) : ERR_NOT_OPEN;
 }
 
 short bscsend(short CH, unsigned char *DAT, short LENG, short Em)
