@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Globalization;
+using System.Text;
 using System.Windows.Forms;
 
 
@@ -124,13 +126,10 @@ namespace HiNet_Test
                 lblSendOK.Text = "";
 
                 //送信メッセージを送信バッファにセットします。
-                LEN = (short)(Msg.Length);
-                for ( int i = 0; i < LEN; i++)
-                {
-                    // Asc returns the ANSI code, and the cast keeps only the low byte; a character
-                    // whose code needs two bytes is truncated.
-                    SJF[i] = (byte)Strings.Asc(Strings.Mid(Msg, i + 1, 1));
-                }
+                // The text is encoded in the ANSI code page of the current culture, both bytes of a
+                // double-byte character kept.
+                SJF = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetBytes(Msg);
+                LEN = (short)(SJF.Length);
 
                 // 送信
                 ret = HI32NT.bscsend(CH, ref SJF[0], LEN, EM);
@@ -170,7 +169,6 @@ namespace HiNet_Test
             byte[] LKJ = new byte[1024];
             string wrkStr = "";
             int CHR = 0;
-            short i;
 
             btnSend.Enabled = false;
             btnRecv.Enabled = false;
@@ -244,23 +242,14 @@ namespace HiNet_Test
                 switch (ret)
                 {
                     case 1:
-                        wrkStr = "";
-                        // Byte values are turned back into characters with Chr, the reverse of the
-                        // Asc conversion used when sending.
-                        for (i = 0; i < CHR; i++)
-                        {
-                            wrkStr = wrkStr + Strings.Chr(LKJ[i]);
-                        }
+                        // The bytes are turned back into text in the code page used when sending.
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(LKJ, 0, CHR);
                         wrkStr = wrkStr + "[ETX]";
                         RcvDataOn(wrkStr);
                         break;
 
                     case 2:
-                        wrkStr = "";
-                        for (i = 0; i < CHR; i++)
-                        {
-                            wrkStr = wrkStr + Strings.Chr(LKJ[i]);
-                        }
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(LKJ, 0, CHR);
                         wrkStr = wrkStr + "[ETB]";
                         RcvDataOn(wrkStr);
                         break;

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -10,22 +11,26 @@ namespace HiNet_Test.Tests
     /// <summary>
     /// Each job of FrmMain run through its own handlers against the looped-back stand-in of the
     /// adapter library (stubs/). Every form's Load initialises channel 0, so each test starts on a
-    /// closed line with nothing queued.
+    /// closed line with nothing queued. The tests run in the Japanese culture, whose ANSI code page
+    /// is Shift-JIS (932).
     /// </summary>
     public class FrmMainTests : IDisposable
     {
         const string NotOpen = "回線がオープンされていません";
 
+        readonly CultureInfo culture = CultureInfo.CurrentCulture;
         readonly FrmMain form = new FrmMain();
 
         public FrmMainTests()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
             form.Show();
         }
 
         public void Dispose()
         {
             form.Dispose();
+            CultureInfo.CurrentCulture = culture;
         }
 
         T Get<T>(string name) where T : Control
@@ -165,6 +170,11 @@ namespace HiNet_Test.Tests
             Assert.Equal("【送信完了】", Get<Label>("lblSendOK").Text);
             Assert.Equal(7, Receive(out string sent));
             Assert.Equal("HELLO 1", sent);
+
+            // Both bytes of each Shift-JIS character are sent.
+            Send("テスト");
+            Assert.Equal(6, Receive(out sent));
+            Assert.Equal("\x83\x65\x83\x58\x83\x67", sent);
         }
 
         [Fact]
@@ -186,13 +196,13 @@ namespace HiNet_Test.Tests
         public void Receive_fills_a_box_per_block_then_EOT()
         {
             Click("btnOpen_Click");
-            Send("ABC");
+            Send("ABCテスト");
             Queue("DE", 1);
             Get<TextBox>("txtRecv4").Text = "old";
 
             Assert.Empty(Click("btnRecv_Click"));
 
-            Assert.Equal(new[] { "ABC[ETX]", "DE[ETB]", "[EOT]", "", "" }, Boxes());
+            Assert.Equal(new[] { "ABCテスト[ETX]", "DE[ETB]", "[EOT]", "", "" }, Boxes());
             Assert.Equal("【受信完了】", Get<Label>("lblRecvOK").Text);
             Assert.Equal(new[] { true, true, false }, Enabled("btnSend", "btnRecv", "btnStop"));
         }
