@@ -214,6 +214,11 @@ namespace HiNet_Test
                         {
                             ErrMsg(ret);
                             lblRecvOK.Text = "【受信Error】";
+                            // Send and Receive come back only if the line is still open; CLOSE may
+                            // have run during the wait.
+                            btnSend.Enabled = btnClose.Enabled;
+                            btnRecv.Enabled = btnClose.Enabled;
+                            btnStop.Enabled = false;
                             return;
                         }
                         // The low 13 bits give the byte count, e.g. 0x2005 means 5 bytes.
@@ -262,8 +267,7 @@ namespace HiNet_Test
             }
             while (ret != 3);
 
-            // Reached only after EOT; an error return leaves Stop enabled and Send and Receive
-            // disabled.
+            // Reached only after EOT.
             lblRecvOK.Text = "【受信完了】";
             btnSend.Enabled = true;
             btnRecv.Enabled = true;
