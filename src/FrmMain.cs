@@ -107,7 +107,7 @@ namespace HiNet_Test
             short ret;
             short CH = 0;
             string Msg = "";
-            byte[] SJF = new byte[1024];
+            byte[] SJF;
             short LEN;
             short EM = 0;
 
