@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 
 
-using Microsoft.VisualBasic;
 
 namespace HiNet_Test
 {
