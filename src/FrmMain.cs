@@ -106,7 +106,7 @@ namespace HiNet_Test
             short ret;
             short CH = 0;
             string Msg = "";
-            byte[] SJF;
+            byte[] SendBuf;
             short LEN;
             short EM = 0;
 
@@ -127,11 +127,11 @@ namespace HiNet_Test
                 //送信メッセージを送信バッファにセットします。
                 // The text is encoded in the ANSI code page of the current culture, both bytes of a
                 // double-byte character kept.
-                SJF = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetBytes(Msg);
-                LEN = (short)(SJF.Length);
+                SendBuf = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetBytes(Msg);
+                LEN = (short)(SendBuf.Length);
 
                 // 送信
-                ret = HI32NT.bscsend(CH, ref SJF[0], LEN, EM);
+                ret = HI32NT.bscsend(CH, ref SendBuf[0], LEN, EM);
                 if (ret != 0)
                 {
                     ErrMsg(ret);
@@ -165,7 +165,7 @@ namespace HiNet_Test
         {
             short ret = 0;
             short CH = 0;
-            byte[] LKJ = new byte[1024];
+            byte[] RecvBuf = new byte[1024];
             string wrkStr = "";
             int CHR = 0;
 
@@ -204,7 +204,7 @@ namespace HiNet_Test
                         return;
                     }
                     // Zero means nothing received yet, so the inner loop keeps polling.
-                    ret = HI32NT.hrecv(CH, ref LKJ[0]);
+                    ret = HI32NT.hrecv(CH, ref RecvBuf[0]);
                     if (ret != 0)
                     {
                         // Bit 15 marks an error; the remaining bits hold the code that ErrMsg
@@ -247,13 +247,13 @@ namespace HiNet_Test
                 {
                     case 1:
                         // The bytes are turned back into text in the code page used when sending.
-                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(LKJ, 0, CHR);
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, CHR);
                         wrkStr = wrkStr + "[ETX]";
                         RcvDataOn(wrkStr);
                         break;
 
                     case 2:
-                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(LKJ, 0, CHR);
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, CHR);
                         wrkStr = wrkStr + "[ETB]";
                         RcvDataOn(wrkStr);
                         break;
