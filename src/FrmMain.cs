@@ -167,7 +167,7 @@ namespace HiNet_Test
             short CH = 0;
             byte[] RecvBuf = new byte[1024];
             string wrkStr = "";
-            int CHR = 0;
+            int LEN = 0;
 
             btnSend.Enabled = false;
             btnRecv.Enabled = false;
@@ -221,7 +221,7 @@ namespace HiNet_Test
                             return;
                         }
                         // The low 13 bits give the byte count, e.g. 0x2005 means 5 bytes.
-                        CHR = ret & (8192 - 1);
+                        LEN = ret & (8192 - 1);
                         // Bits 13 and 14 give the block type: 0 or 3 mean ETX, 1 means ETB and 2
                         // means EOT, mapped here to 1, 2 and 3.
                         switch (ret / 8192 & 3)
@@ -247,13 +247,13 @@ namespace HiNet_Test
                 {
                     case 1:
                         // The bytes are turned back into text in the code page used when sending.
-                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, CHR);
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, LEN);
                         wrkStr = wrkStr + "[ETX]";
                         RcvDataOn(wrkStr);
                         break;
 
                     case 2:
-                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, CHR);
+                        wrkStr = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetString(RecvBuf, 0, LEN);
                         wrkStr = wrkStr + "[ETB]";
                         RcvDataOn(wrkStr);
                         break;
