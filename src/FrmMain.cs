@@ -128,7 +128,7 @@ namespace HiNet_Test
                 // The text is encoded in the ANSI code page of the current culture, both bytes of a
                 // double-byte character kept.
                 SendBuf = Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage).GetBytes(Msg);
-                LEN = (short)(SendBuf.Length);
+                LEN = (short)SendBuf.Length;
 
                 // 送信
                 ret = HI32NT.bscsend(CH, ref SendBuf[0], LEN, EM);
@@ -186,16 +186,16 @@ namespace HiNet_Test
             // free text box.
             do
             {
-                System.Windows.Forms.Application.DoEvents();
+                Application.DoEvents();
 
                 // 受信
                 do
                 {
                     // Pumping messages here lets the Stop button click run and set gbooStopFlag
                     // during the poll.
-                    System.Windows.Forms.Application.DoEvents();
+                    Application.DoEvents();
 
-                    if (gbooStopFlag == true)
+                    if (gbooStopFlag)
                     {
                         btnSend.Enabled = true;
                         btnRecv.Enabled = true;
@@ -285,11 +285,11 @@ namespace HiNet_Test
             if (lblOpen.Text == "回線【 OPEN 】")
             {
                 // 回線をCLOSEしておきます
-                short ret = HI32NT.chclose(0);
+                HI32NT.chclose(0);
             }
             // The return value of chclose is ignored; the application exits whether or not the
             // close worked.
-            System.Windows.Forms.Application.Exit();
+            Application.Exit();
         }
 
         /// <summary>
