@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using Microsoft.VisualBasic;
-
 namespace HiNet_Test
 {
     public partial class FrmMain : Form
