@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
-
-
 namespace HiNet_Test
 {
     public partial class FrmMain : Form
